@@ -9,19 +9,11 @@ namespace AsignaFotosAlumnos.escolarDataSetTableAdapters
     /// </summary>
     public partial class TodasLasClavesDeAlumnosTableAdapter : System.ComponentModel.Component
     {
-        private MySqlConnection _connection;
+        private readonly MySqlConnection _connection = new MySqlConnection();
 
         public MySqlConnection Connection
         {
-            get
-            {
-                if (this._connection == null)
-                {
-                    this._connection = new MySqlConnection();
-                }
-
-                return this._connection;
-            }
+            get { return this._connection; }
         }
 
         public virtual DataTable GetData()
@@ -41,19 +33,11 @@ namespace AsignaFotosAlumnos.escolarDataSetTableAdapters
     /// </summary>
     public partial class FotoAlumnoTableAdapter : System.ComponentModel.Component
     {
-        private MySqlConnection _connection;
+        private readonly MySqlConnection _connection = new MySqlConnection();
 
         public MySqlConnection Connection
         {
-            get
-            {
-                if (this._connection == null)
-                {
-                    this._connection = new MySqlConnection();
-                }
-
-                return this._connection;
-            }
+            get { return this._connection; }
         }
 
         public virtual int ActualizoFoto(byte[] foto, int claveUnica)

@@ -170,7 +170,7 @@ namespace AsignaFotosAlumnos.Tests
             string[] report = RunProcess();
 
             Assert.Equal("Actualizadas: 0 | Incidencias: 2", Field<Label>("labelResumen").Text);
-            Assert.StartsWith("ERROR_AL_CONVERTIR_O_GUARDAR", FailureOf(report, "555.jpg"));
+            Assert.Equal("ERROR_AL_CONVERTIR_O_GUARDAR", FailureOf(report, "555.jpg"));
             Assert.Equal("ERROR_AL_GUARDAR", FailureOf(report, "777.jpg"));
             Assert.Null(StoredPhoto(555));
         }
