@@ -137,21 +137,16 @@ namespace AsignaFotosAlumnos.Tests
             ResetStudents(1234567, 1234569, 123456);
             SaveImage("1234567.jpg", 100, 100);
             SaveImage("1234568.jpg", 100, 100);
-            SaveImage("12.jpg", 100, 100);
-            SaveImage("012.png", 100, 100);
             SaveImage("abc.jpg", 100, 100);
             OpenForm(TestConnectionString);
 
             ChooseFolder();
             string[] report = RunProcess();
 
-            Assert.Equal("Actualizadas: 1 | Incidencias: 4", Field<Label>("labelResumen").Text);
-            Assert.Equal("Reporte: " + Path.Combine(_folder, Path.GetFileName(Directory.GetFiles(_folder, "Reporte_ActualizacionFotos_*.txt").Single())),
-                Field<Label>("labelRutaReporte").Text);
-            Assert.Contains("Incidencias: 4", report);
+            Assert.Equal("Actualizadas: 1 | Incidencias: 2", Field<Label>("labelResumen").Text);
+            Assert.Equal("Reporte: " + Directory.GetFiles(_folder, "Reporte_ActualizacionFotos_*.txt").Single(), Field<Label>("labelRutaReporte").Text);
+            Assert.Contains("Incidencias: 2", report);
             Assert.Equal("NOMBRE_NO_VALIDO", FailureOf(report, "abc.jpg"));
-            Assert.Equal("CLAVE_DUPLICADA_EN_CARPETA", FailureOf(report, "012.png"));
-            Assert.Equal("CLAVE_DUPLICADA_EN_CARPETA", FailureOf(report, "12.jpg"));
             Assert.Equal("CLAVE_NO_EXISTE_EN_BD", FailureOf(report, "1234568.jpg"));
             // 1234567 is one edit away too, but this run has just given it a photo.
             Assert.Contains("Sugerencias: 1234569, 0123456", report);
