@@ -419,7 +419,7 @@ namespace AsignaFotosAlumnos
                         backgroundWorkerProceso.ReportProgress(0, new ProgressUpdate(i + 1, request.Items.Count, updatedCount, issueCount, "No se pudo guardar: " + item.NormalizedKey));
                     }
                 }
-                catch (OutOfMemoryException)
+                catch (Exception ex) when (ex is OutOfMemoryException || ex is ArgumentException)
                 {
                     allIssues.Add(new ProcessIssue(item.FileName, item.RawKeyText, item.NormalizedKey, "IMAGEN_INVALIDA", "El archivo no pudo leerse como una imagen valida."));
                     issueCount++;

@@ -165,7 +165,7 @@ namespace AsignaFotosAlumnos.Tests
             string[] report = RunProcess();
 
             Assert.Equal("Actualizadas: 0 | Incidencias: 2", Field<Label>("labelResumen").Text);
-            Assert.Equal("ERROR_AL_CONVERTIR_O_GUARDAR", FailureOf(report, "555.jpg"));
+            Assert.Equal("IMAGEN_INVALIDA", FailureOf(report, "555.jpg"));
             Assert.Equal("ERROR_AL_GUARDAR", FailureOf(report, "777.jpg"));
             Assert.Null(StoredPhoto(555));
         }
